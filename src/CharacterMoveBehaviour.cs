@@ -76,6 +76,9 @@ public class CharacterMoveBehaviour : MonoBehaviour {
             rb2d.velocity = easeVelocity;
         }
 
+        // Solo hay movimientos mientras el nivel está iniciado y en juego
+        isMoveAvailable = LevelManager.currentLevelState == LevelState.Started && LevelManager.currentLevelStartedState == LevelStartedState.Gameplay;
+
         // Verifica si el jugador va moverse
         if (isMoveAvailable) {
             // Salto

@@ -69,8 +69,8 @@ public class LevelEndedController : MonoBehaviour {
             break;
         case 2:
             this.imgStar1.sprite = starOn;
-            this.imgStar2.sprite = starOff;
-            this.imgStar3.sprite = starOn;
+            this.imgStar2.sprite = starOn;
+            this.imgStar3.sprite = starOff;
             break;
         case 3:
             this.imgStar1.sprite = starOn;
