@@ -215,16 +215,13 @@ namespace UnityEngine {
                 if (call.repeatRate <= 0) {
                     invokes.Remove(call);
                 }
-                if (call.target.go.live) {
-                    Send(call.target, call.method);
-                }
+                Send(call.target, call.method);
             }
             foreach (var routine in waiting) {
-                if (!routine.Key.go.live || !routine.Value.MoveNext()) {
+                if (!routine.Value.MoveNext()) {
                     routines.Remove(routine);
                 }
             }
-            invokes.RemoveAll(c => !c.target.go.live);
             StartPending();
         }
 
@@ -245,6 +242,8 @@ namespace UnityEngine {
                 o.live = false;
                 objects.Remove(o);
             }
+            invokes.RemoveAll(c => !c.target.go.live);
+            routines.RemoveAll(r => !r.Key.go.live);
             activeScene = nextScene;
             nextScene = null;
             Build(scenes[activeScene]);
@@ -275,7 +274,7 @@ namespace UnityEngine {
 
         private static void Tick(string message) {
             StartPending();
-            foreach (MonoBehaviour behaviour in ActiveBehaviours().Where(b => b.go.live && b.go.activeInHierarchy)) {
+            foreach (MonoBehaviour behaviour in ActiveBehaviours().Where(b => b.go.activeInHierarchy)) {
                 Send(behaviour, message);
             }
         }

@@ -62,12 +62,14 @@ namespace UnityEngine {
                 Vector3 from = body.transform.position;
                 Vector3 to = from + (Vector3)(rb.velocity * dt);
                 BoxCollider2D box = body.GetComponent<BoxCollider2D>();
-                foreach (BoxCollider2D ground in grounds.Where(g => box != null && rb.velocity.y <= 0)) {
-                    Vector3 center = ground.transform.position;
-                    float top = center.y + ground.size.y / 2, half = box.size.y / 2;
-                    if (Math.Abs(to.x - center.x) < (box.size.x + ground.size.x) / 2 && from.y - half >= top - 0.01f && to.y - half < top) {
-                        to.y = top + half;
-                        rb.velocity = new Vector2(rb.velocity.x, 0);
+                if (box != null && rb.velocity.y <= 0) {
+                    foreach (BoxCollider2D ground in grounds) {
+                        Vector3 center = ground.transform.position;
+                        float top = center.y + ground.size.y / 2, half = box.size.y / 2;
+                        if (Math.Abs(to.x - center.x) < (box.size.x + ground.size.x) / 2 && from.y - half >= top - 0.01f && to.y - half < top) {
+                            to.y = top + half;
+                            rb.velocity = new Vector2(rb.velocity.x, 0);
+                        }
                     }
                 }
                 body.transform.position = to;
