@@ -97,9 +97,9 @@ public class CharacterMoveBehaviour : MonoBehaviour {
             }
 
             // Adecua la velocidad del personaje a la velocidad máxima establecida
-            float clampClampVelocityX = Mathf.Clamp(rb2d.velocity.x, -maxVelocity, maxVelocity);
+            float clampVelocityX = Mathf.Clamp(rb2d.velocity.x, -maxVelocity, maxVelocity);
             // Establece la nueva velocidad en el eje X y mantiene la velocidad en el eje Y
-            rb2d.velocity = new Vector2(clampClampVelocityX, rb2d.velocity.y);
+            rb2d.velocity = new Vector2(clampVelocityX, rb2d.velocity.y);
         } else {
             // Caso contrario, no movimiento para el jugador
             jump = false;
