@@ -140,6 +140,6 @@ public class CharacterMoveBehaviour : MonoBehaviour {
     }
 
     public void StopMovePlayer() {
-        rb2d.velocity = new Vector2(0, 0);
+        rb2d.velocity = Vector2.zero;
     }
 }

@@ -37,7 +37,7 @@ public class MoveVerticalBehaviour : MonoBehaviour {
                 rb2d.velocity = Vector2.zero;
             }
         } else {
-            rb2d.velocity =new Vector2(0, 0);
+            rb2d.velocity = Vector2.zero;
         }
 	}
 }
